@@ -9,8 +9,8 @@ namespace JalreVel.Views
 	public partial class NavegadorWebPage : ContentPage
 	{
         /// <summary>
-        /// Static, so the count survives the new page instances created on each renewal and is
-        /// never reset here.
+        /// Static, so the count survives the new page instances created on each renewal; reset
+        /// when the login data is cleared.
         /// </summary>
         private static int VecesReloaded = 0;
         private bool loaded = false;
@@ -65,6 +65,7 @@ namespace JalreVel.Views
 
         async Task CleanAndNavigateLogin() {
             await CleanConfig();
+            VecesReloaded = 0;
             Auxiliares.ClearStackPanelAndNavigateFrist(new LoginPage(), Navigation);
         }
 
