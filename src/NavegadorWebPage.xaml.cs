@@ -10,7 +10,7 @@ namespace JalreVel.Views
 	{
         /// <summary>
         /// Static, so the count survives the new page instances created on each renewal; reset
-        /// when the login data is cleared.
+        /// by another portal page or when the login data is cleared.
         /// </summary>
         private static int VecesReloaded = 0;
         private bool loaded = false;
@@ -46,7 +46,7 @@ namespace JalreVel.Views
         {
             if (e.Url == string.Format("{0}unauthorized", Configuracion.UrlBase))
             {
-                // Allows three token renewals; the fourth unauthorized redirect clears the login
+                // Allows three renewals in a row; the fourth unauthorized redirect clears the login
                 // data and sends the user to sign-in.
                 if (VecesReloaded < 3)
                 {
@@ -60,6 +60,10 @@ namespace JalreVel.Views
             else if (e.Url == string.Format("{0}logout", Configuracion.UrlBase))
             {
                 await CleanAndNavigateLogin();
+            }
+            else if (e.Url != string.Format("{0}{1}", Configuracion.UrlBase, Configuracion.TokenWebApp))
+            {
+                VecesReloaded = 0;
             }
         }
 

@@ -24,7 +24,7 @@ namespace JalreVel.Views
         }
 
 		/// <summary>
-		/// Renewal starts as soon as the page shows; there is no button to retry it.
+		/// Renewal starts as soon as the page shows, and again after an error's alert.
 		/// </summary>
 		protected override async void OnAppearing()
 		{
@@ -50,11 +50,12 @@ namespace JalreVel.Views
             catch (Exception e)
             {
 				// Only this exact message sends the user to sign-in; any other error shows an
-				// alert and leaves the user on this page.
+				// alert and retries.
 				if (e.Message == "La sesión ha expirado.") {
 					Auxiliares.ClearStackPanelAndNavigateFrist(new LoginPage(), Navigation);
 				} else {
 					await DisplayAlert("Oops!", e.Message, "Aceptar");
+					OnAppearing();
 				}
             }
 		}

@@ -6,7 +6,6 @@ namespace JalreVel.Stubs
 {
 	public static class ServidorApi
 	{
-		// Temporary token → SMS code and patient: it plays the patient's phone.
 		public static readonly Dictionary<string, (string Codigo, Paciente Paciente)> Sms = new();
 		static readonly Dictionary<string, Paciente> pacientes = new();
 		static string urlBase;
@@ -48,10 +47,6 @@ namespace JalreVel.Stubs
 				return Error("El código no es correcto.");
 			}
 			var token = nuevo == null ? pacientes.FirstOrDefault(p => p.Value == sms.Paciente).Key : Nuevo();
-			if (token == null)
-			{
-				return Error("No hay ningún paciente con ese teléfono.");
-			}
 			Sms.Remove(codigo.TokenTemp);
 			pacientes[token] = nuevo ?? sms.Paciente;
 			return Results.Ok(Sesion(token));

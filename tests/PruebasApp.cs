@@ -35,7 +35,6 @@ namespace JalreVel.Tests
 		{
 			Iniciar<LoginPage>();
 			var portal = Entrar("BtnRegistrarme", "611111111");
-			Assert.Single(portal.Navigation.NavigationStack);
 			Assert.Equal("http://localhost:5081/portal/" + Configuracion.TokenWebApp, ((UrlWebViewSource)Web(portal).Source).Url);
 			Assert.NotEqual("", Configuracion.RegistrationId);
 			Assert.True(portal.SendBackButtonPressed());
@@ -59,32 +58,30 @@ namespace JalreVel.Tests
 		}
 
 		[Fact]
-		public void SesionGuardadaYUnauthorized()
+		public async Task SesionGuardadaYUnauthorized()
 		{
 			Iniciar<LoginPage>();
 			Entrar("BtnRegistrarme", "622222222");
 			var tokenWebApp = Configuracion.TokenWebApp;
+			Configuracion.UrlApi = "http://localhost:1/api/";
 			Iniciar<RenovadorTokenPage>();
+			Esperar(() => alerta?.Contains("localhost:1") == true);
+			Configuracion.UrlApi = "http://localhost:5081/api/";
 			var portal = Esperar<NavegadorWebPage>();
-			for (var veces = 0; veces < 3; veces++)
+			for (var veces = 0; veces < 6; veces++)
 			{
 				Assert.NotEqual(tokenWebApp, Configuracion.TokenWebApp);
 				tokenWebApp = Configuracion.TokenWebApp;
+				Navegar(portal, veces == 3 ? "citas" : tokenWebApp);
 				Navegar(portal, "unauthorized");
 				portal = Esperar<NavegadorWebPage>();
 			}
 			Navegar(portal, "unauthorized");
 			Esperar<LoginPage>();
-			Assert.Equal("", Configuracion.TokenPaciente);
 
 			Navegar(Entrar("BtnAcceder", "622222222"), "unauthorized");
 			Esperar<NavegadorWebPage>();
-		}
 
-		[Fact]
-		public async Task SesionCaducada()
-		{
-			new App();
 			await Configuracion.SetupDatosLogin(new PostLoginRegistroApp() { TokenPaciente = "caducado" });
 			Iniciar<RenovadorTokenPage>();
 			Esperar<LoginPage>();

@@ -20,7 +20,6 @@ namespace JalreVel.Peticiones
 		public static Task<PostLoginRegistroApp> RenovarTokenWebApp(string tokenPaciente) => Enviar<PostLoginRegistroApp>(tokenPaciente);
 		public static Task<string> RegistrarDispositivoNotificaciones(NotificationsRegister registro) => Enviar<string>(registro);
 
-		// POSTs to the call named like its caller.
 		static async Task<T> Enviar<T>(object cuerpo, [CallerMemberName] string llamada = "")
 		{
 			var respuesta = await cliente.PostAsync(Configuracion.UrlApi + llamada, new StringContent(JsonConvert.SerializeObject(cuerpo), Encoding.UTF8, "application/json"));
