@@ -51,7 +51,7 @@ namespace JalreVel.Views
                 if (VecesReloaded < 3)
                 {
                     VecesReloaded += 1;
-                    Auxiliares.ClearStackPanelAndNavigateFrist(new RenovadorTokenPage(), Navigation);
+                    Auxiliares.ClearStackPanelAndNavigateFirst(new RenovadorTokenPage(), Navigation);
                 }
                 else {
                     await CleanAndNavigateLogin();
@@ -70,7 +70,7 @@ namespace JalreVel.Views
         async Task CleanAndNavigateLogin() {
             await CleanConfig();
             VecesReloaded = 0;
-            Auxiliares.ClearStackPanelAndNavigateFrist(new LoginPage(), Navigation);
+            Auxiliares.ClearStackPanelAndNavigateFirst(new LoginPage(), Navigation);
         }
 
         private async static Task CleanConfig() {

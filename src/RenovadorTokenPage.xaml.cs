@@ -45,14 +45,14 @@ namespace JalreVel.Views
                 );
                 } catch {}
 
-				Auxiliares.ClearStackPanelAndNavigateFrist(new NavegadorWebPage(), Navigation);
+				Auxiliares.ClearStackPanelAndNavigateFirst(new NavegadorWebPage(), Navigation);
             }
             catch (Exception e)
             {
 				// Only this exact message sends the user to sign-in; any other error shows an
 				// alert and retries.
 				if (e.Message == "La sesión ha expirado.") {
-					Auxiliares.ClearStackPanelAndNavigateFrist(new LoginPage(), Navigation);
+					Auxiliares.ClearStackPanelAndNavigateFirst(new LoginPage(), Navigation);
 				} else {
 					await DisplayAlert("Oops!", e.Message, "Aceptar");
 					OnAppearing();

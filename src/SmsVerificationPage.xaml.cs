@@ -89,7 +89,7 @@ namespace JalreVel.Views
                     }
                     catch { }
 
-                    Auxiliares.ClearStackPanelAndNavigateFrist(new NavegadorWebPage(), Navigation);
+                    Auxiliares.ClearStackPanelAndNavigateFirst(new NavegadorWebPage(), Navigation);
                 }
                 catch (Exception e)
                 {

@@ -5,7 +5,7 @@ namespace JalreVel.Helpers
 {
 	public static class Auxiliares
 	{
-		public static async void ClearStackPanelAndNavigateFrist(Page page, INavigation navigation)
+		public static async void ClearStackPanelAndNavigateFirst(Page page, INavigation navigation)
 		{
 			navigation.InsertPageBefore(page, navigation.NavigationStack[0]);
 			await navigation.PopToRootAsync();
